@@ -1133,8 +1133,8 @@ namespace Valnerel
                     key.SetValue("email", "", RegistryValueKind.String);
 
                 }
-                key.SetValue("notify", this.CheckBoxNotify.Checked, RegistryValueKind.Unknown);
-                key.SetValue("auto", this.checkBoxAutoSign.Checked, RegistryValueKind.Unknown);
+                key.SetValue("notify", this.CheckBoxNotify.Checked);
+                key.SetValue("auto", this.checkBoxAutoSign.Checked);
                 key.Close();
 
             }
