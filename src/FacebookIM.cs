@@ -863,12 +863,15 @@ namespace Valnerel
         }
 
         /// <summary>
-        /// Closes the current chat tab by disposing it, then goes back to the friend list.
+        /// Goes back to the friend list, then closes the chat tab by disposing it. Disposing the
+        /// selected tab first would leave the TabControl's selection past its last tab while Mono
+        /// moves the focus out of it.
         /// </summary>
         private void menuItem4_Click(object sender, EventArgs e)
         {
-            tabControl1.TabPages[tabControl1.SelectedIndex].Dispose();
+            TabPage chat = tabControl1.TabPages[tabControl1.SelectedIndex];
             tabControl1.SelectedIndex = 0;
+            chat.Dispose();
         }
 
         /// <summary>
