@@ -105,7 +105,9 @@ namespace Valnerel
         {
             e.Graphics.Clear(this.BackColor);
             using (Brush text = new SolidBrush(this.ForeColor))
+            using (StringFormat middle = new StringFormat())
             {
+                middle.LineAlignment = StringAlignment.Center;
                 for (int i = 0; i < this.items.Length; i++)
                 {
                     Rectangle row = new Rectangle(0, this.AutoScrollPosition.Y + i * RowHeight, this.ClientSize.Width, RowHeight);
@@ -123,8 +125,6 @@ namespace Valnerel
                     {
                         e.Graphics.DrawImage(this.items[i].Picture, picture);
                     }
-                    StringFormat middle = new StringFormat();
-                    middle.LineAlignment = StringAlignment.Center;
                     Rectangle name = new Rectangle(picture.Right + 6, row.Y, row.Width - picture.Right - 6, RowHeight);
                     e.Graphics.DrawString(this.items[i].Name, this.Font, selected ? SystemBrushes.HighlightText : text, name, middle);
                 }

@@ -38,10 +38,10 @@ namespace Valnerel
             {
                 e.Graphics.DrawImage(this.Friend.Picture, picture);
             }
-            StringFormat middle = new StringFormat();
-            middle.LineAlignment = StringAlignment.Center;
+            using (StringFormat middle = new StringFormat())
             using (Font bold = new Font(this.Font, FontStyle.Bold))
             {
+                middle.LineAlignment = StringAlignment.Center;
                 Rectangle name = new Rectangle(picture.Right + 6, 0, this.ClientSize.Width - picture.Right - 6, this.ClientSize.Height);
                 e.Graphics.DrawString(this.Friend.Name, bold, Brushes.White, name, middle);
             }

@@ -70,6 +70,7 @@ namespace Microsoft.WindowsCE.Forms
                     this.window.ClientSize = new Size(240, 100);
                     this.message = new Label();
                     this.message.Dock = DockStyle.Fill;
+                    this.message.UseMnemonic = false;
                     this.buttons = new FlowLayoutPanel();
                     this.buttons.Dock = DockStyle.Bottom;
                     this.buttons.FlowDirection = FlowDirection.RightToLeft;

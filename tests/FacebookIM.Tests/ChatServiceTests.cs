@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -25,6 +26,12 @@ namespace Valnerel.Tests
             this.Until(() => list.Items[0].Picture != null);
             Assert.Equal(new[] { "Bob Stone", "Cy Park" }, list.Items.Select(friend => friend.Name));
             Assert.Null(list.Items[1].Picture);
+            using (Bitmap painted = new Bitmap(list.Width, list.Height))
+            using (Bitmap picture = new Bitmap(Path.Combine(this.Store, "bob.png")))
+            {
+                list.DrawToBitmap(painted, new Rectangle(Point.Empty, list.Size));
+                Assert.Equal(picture.GetPixel(0, 0).ToArgb(), painted.GetPixel(20, 20).ToArgb());
+            }
             Assert.Equal("Disconnect", this.Form.Menu.MenuItems[0].Text);
         }
 
