@@ -55,8 +55,7 @@ namespace Valnerel.Tests
         public void SendWritesToTheFriendsInbox()
         {
             this.SignIn("ann@example.com", "ann123");
-            Raise(this.Find<MyListView>("olv"), "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0));
-            Raise(this.Find<MyListView>("olv"), "OnClick", EventArgs.Empty);
+            this.Press(10);
             TextBox input = ChatBox(this.Tab("2"), false);
             input.Text = "hello bob";
             Raise(input, "OnKeyUp", new KeyEventArgs(Keys.Enter));

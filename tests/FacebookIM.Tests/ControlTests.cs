@@ -9,13 +9,6 @@ namespace Valnerel.Tests
 {
     public class ControlTests : FormTest
     {
-        private void Press(int y)
-        {
-            MyListView list = this.Find<MyListView>("olv");
-            Raise(list, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, y, 0));
-            Raise(list, "OnClick", EventArgs.Empty);
-        }
-
         [Fact]
         public void OpenAChatByClickOrKeyboard()
         {

@@ -55,8 +55,7 @@ namespace Valnerel.Tests
         public void InputFocusMakesRoomForTheKeyboard()
         {
             this.SignIn("ann@example.com", "ann123");
-            Raise(this.Find<MyListView>("olv"), "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0));
-            Raise(this.Find<MyListView>("olv"), "OnClick", EventArgs.Empty);
+            this.Press(10);
             Application.DoEvents();
 
             Panel panel1 = this.Find<Panel>("panel1");

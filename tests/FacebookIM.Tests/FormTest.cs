@@ -79,6 +79,16 @@ namespace Valnerel.Tests
             Raise(this.Form, "OnKeyUp", new KeyEventArgs(key));
         }
 
+        /// <summary>
+        /// A mouse click on the friend list at height y.
+        /// </summary>
+        protected void Press(int y)
+        {
+            MyListView list = this.Find<MyListView>("olv");
+            Raise(list, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, y, 0));
+            Raise(list, "OnClick", EventArgs.Empty);
+        }
+
         protected void Until(Func<bool> condition)
         {
             Stopwatch watch = Stopwatch.StartNew();
