@@ -255,9 +255,10 @@ namespace GoogleCode.FacebookCSharp
                 this.inboxEnd += end;
                 foreach (string line in Encoding.UTF8.GetString(bytes, 0, end).Split('\n'))
                 {
-                    if (line.TrimEnd('\r').Length > 0)
+                    string message = line.TrimEnd('\r');
+                    if (message.Length > 0)
                     {
-                        lines.Add(line.TrimEnd('\r'));
+                        lines.Add(message);
                     }
                 }
             }
