@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -13,11 +12,7 @@ namespace Valnerel.Tests
         [Fact]
         public void SignInShowsTheFriendsWithTheirPictures()
         {
-            this.Start();
-            Raise(this.Form, "OnActivated", EventArgs.Empty);
-            this.Find<TextBox>("EmailTextBox").Text = "ann@example.com";
-            this.Find<TextBox>("PasswordTextBox").Text = "ann123";
-            this.MenuItem("Sign In").PerformClick();
+            this.BeginSignIn("ann@example.com", "ann123");
             brarilinLabel header = this.Find<brarilinLabel>("brarilinLabel1");
             Assert.Equal("Online: Fetching Friends...", header.Text);
 
@@ -26,12 +21,7 @@ namespace Valnerel.Tests
             this.Until(() => list.Items[0].Picture != null);
             Assert.Equal(new[] { "Bob Stone", "Cy Park" }, list.Items.Select(friend => friend.Name));
             Assert.Null(list.Items[1].Picture);
-            using (Bitmap painted = new Bitmap(list.Width, list.Height))
-            using (Bitmap picture = new Bitmap(Path.Combine(this.Store, "bob.png")))
-            {
-                list.DrawToBitmap(painted, new Rectangle(Point.Empty, list.Size));
-                Assert.Equal(picture.GetPixel(0, 0).ToArgb(), painted.GetPixel(20, 20).ToArgb());
-            }
+            this.AssertPaintsBobsPicture(list);
             Assert.Equal("Disconnect", this.Form.Menu.MenuItems[0].Text);
         }
 

@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -18,12 +17,7 @@ namespace Valnerel.Tests
             Assert.Same(this.Tab("2"), tabs.SelectedTab);
             Assert.True(ChatBox(this.Tab("2"), false).Focused);
             brarilinLabel header = this.Tab("2").Controls.OfType<brarilinLabel>().Single();
-            using (Bitmap painted = new Bitmap(header.Width, header.Height))
-            using (Bitmap picture = new Bitmap(Path.Combine(this.Store, "bob.png")))
-            {
-                header.DrawToBitmap(painted, new Rectangle(Point.Empty, header.Size));
-                Assert.Equal(picture.GetPixel(0, 0).ToArgb(), painted.GetPixel(20, 20).ToArgb());
-            }
+            this.AssertPaintsBobsPicture(header);
 
             tabs.SelectedIndex = 0;
             this.Key(Keys.Down);

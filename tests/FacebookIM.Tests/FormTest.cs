@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -39,7 +40,7 @@ namespace Valnerel.Tests
             Registry.LocalMachine.DeleteSubKeyTree("Software\\FacebookIm", false);
         }
 
-        protected FacebookIM Start()
+        protected void Start()
         {
             if (this.Form != null)
             {
@@ -48,7 +49,6 @@ namespace Valnerel.Tests
             this.Form = new FacebookIM();
             this.Form.Show();
             Application.DoEvents();
-            return this.Form;
         }
 
         protected T Find<T>(string name) where T : Control
@@ -109,17 +109,37 @@ namespace Valnerel.Tests
         }
 
         /// <summary>
-        /// Starts the form, activates it, signs in from the options panel and waits for the
-        /// friend list.
+        /// Starts the form, activates it and signs in from the options panel.
         /// </summary>
-        protected void SignIn(string email, string password)
+        protected void BeginSignIn(string email, string password)
         {
             this.Start();
             Raise(this.Form, "OnActivated", EventArgs.Empty);
             this.Find<TextBox>("EmailTextBox").Text = email;
             this.Find<TextBox>("PasswordTextBox").Text = password;
             this.MenuItem("Sign In").PerformClick();
+        }
+
+        /// <summary>
+        /// Signs in and waits for the friend list.
+        /// </summary>
+        protected void SignIn(string email, string password)
+        {
+            this.BeginSignIn(email, password);
             this.Until(() => this.Find<MyListView>("olv").Items.All(friend => friend.Picture != null || friend.PictureURL == "") && this.Find<brarilinLabel>("brarilinLabel1").Text.EndsWith(")"));
+        }
+
+        /// <summary>
+        /// Checks that the control paints Bob's solid-colour picture at its top left.
+        /// </summary>
+        protected void AssertPaintsBobsPicture(Control control)
+        {
+            using (Bitmap painted = new Bitmap(control.Width, control.Height))
+            using (Bitmap picture = new Bitmap(Path.Combine(this.Store, "bob.png")))
+            {
+                control.DrawToBitmap(painted, new Rectangle(Point.Empty, control.Size));
+                Assert.Equal(picture.GetPixel(0, 0).ToArgb(), painted.GetPixel(20, 20).ToArgb());
+            }
         }
 
         /// <summary>
