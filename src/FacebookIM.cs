@@ -1,6 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Security.Cryptography;
+using System.Text;
 using System.Windows.Forms;
 using GoogleCode.FacebookCSharp;
 using Microsoft.Win32;
@@ -29,8 +31,8 @@ namespace Valnerel
         private const int SW_MINIMIZED = 6;
         private const int SW_NORMAL = 1;
         /// <summary>
-        /// The registry key under HKEY_LOCAL_MACHINE that holds the saved email, password, auto
-        /// sign-in and notify flags.
+        /// The registry key under HKEY_LOCAL_MACHINE that holds the saved email, password (encrypted
+        /// for the user who saved it), auto sign-in and notify flags.
         /// </summary>
         private const string regKey = "Software\\FacebookIm";
         private System.ComponentModel.IContainer components;
@@ -1068,7 +1070,7 @@ namespace Valnerel
 
         /// <summary>
         /// Loads saved settings. CreateSubKey creates the key when it is absent. Empty saved
-        /// credentials leave the placeholders in place.
+        /// credentials, and a password that can't be decrypted, leave the placeholders in place.
         /// </summary>
         private void getRegValues()
         {
@@ -1089,6 +1091,7 @@ namespace Valnerel
                 o_temp = key.GetValue("pass");
                 if (o_temp != null)
                 {
+                    o_temp = unprotect(o_temp.ToString());
                     if (o_temp.ToString().Length > 0)
                     {
                         this.PasswordTextBox.PasswordChar = '*';
@@ -1114,8 +1117,29 @@ namespace Valnerel
         }
 
         /// <summary>
+        /// Decrypts a password that setRegValues saved. A blank one, or one that can't be decrypted
+        /// (saved as plain text by an earlier version, or by another user), gives "".
+        /// </summary>
+        private static string unprotect(string saved)
+        {
+            try
+            {
+                return saved.Length == 0 ? "" : Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(saved), null, DataProtectionScope.CurrentUser));
+            }
+            catch (FormatException)
+            {
+                return "";
+            }
+            catch (CryptographicException)
+            {
+                return "";
+            }
+        }
+
+        /// <summary>
         /// Copies the login boxes into Email and Password, then saves them only when Remember Me is
-        /// checked. Otherwise the saved values are blanked.
+        /// checked, the password encrypted for the current user. Otherwise the saved values are
+        /// blanked.
         /// </summary>
         private void setRegValues()
         {
@@ -1126,7 +1150,7 @@ namespace Valnerel
             {
                 if (this.RememberMeCheckBox.Checked)
                 {
-                    key.SetValue("pass", this.PasswordTextBox.Text, RegistryValueKind.String);
+                    key.SetValue("pass", Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(this.PasswordTextBox.Text), null, DataProtectionScope.CurrentUser)), RegistryValueKind.String);
                     key.SetValue("email", this.EmailTextBox.Text, RegistryValueKind.String);
 
                 }

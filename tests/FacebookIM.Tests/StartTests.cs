@@ -35,6 +35,7 @@ namespace Valnerel.Tests
             this.MenuItem("Menu", "Options").PerformClick();
             Assert.False(this.Find<Panel>("OptionsPanel").Visible);
             Assert.True(this.Find<Panel>("panel2").Visible);
+            Assert.DoesNotContain("bob123", (string)Registry.LocalMachine.OpenSubKey("Software\\FacebookIm").GetValue("pass"));
 
             this.Start();
             Assert.Equal("bob@example.com", this.Find<TextBox>("EmailTextBox").Text);
