@@ -953,8 +953,8 @@ namespace Valnerel
             if (chatBox != null && chatBox.Text.Length > 0)
             {
 
-                // A send failure goes to HandleException. The message is still echoed and the
-                // input is still cleared.
+                // A send failure goes to HandleException. The message is not echoed and stays in
+                // the input.
                 try
                 {
                     this.facebook.SendChatMessage(((FriendInformation)tp.Tag).UserID, chatBox.Text);
@@ -962,6 +962,7 @@ namespace Valnerel
                 catch (Exception ex)
                 {
                     this.HandleException(ex);
+                    return;
                 }
                 if (myChatBox != null)
                 {
@@ -1112,6 +1113,7 @@ namespace Valnerel
                 {
                     this.CheckBoxNotify.Checked = Boolean.Parse(o_temp.ToString());
                 }
+                key.Close();
             }
 
         }
