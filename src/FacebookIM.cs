@@ -756,7 +756,7 @@ namespace Valnerel
         {
             foreach (TabPage tabPage in this.tabControl1.TabPages)
             {
-                if (tabPage.Tag != null && ((FriendInformation)tabPage.Tag).UserID == friend.UserID && (FriendInformation)tabPage.Tag != friend)
+                if (tabPage.Tag != null && ((FriendInformation)tabPage.Tag).UserID == friend.UserID && tabPage.Tag != friend)
                 {
                     tabPage.Tag = friend;
                     foreach (Control control in tabPage.Controls)
@@ -774,7 +774,7 @@ namespace Valnerel
                     }
                 }
                 // This is a reference comparison, which holds once the Tag was swapped above.
-                if ((FriendInformation)tabPage.Tag == friend)
+                if (tabPage.Tag == friend)
                 {
                     // An unread count is shown in the title only for a tab that is not selected.
                     // Viewing the tab resets the count.
@@ -785,7 +785,7 @@ namespace Valnerel
                     }
                     else
                     {
-                        ((FriendInformation)tabPage.Tag).msgCount = 0;
+                        friend.msgCount = 0;
                     }
                     return tabPage;
                 }
@@ -833,9 +833,7 @@ namespace Valnerel
         private void tb_KeyUp(object sender, KeyEventArgs e)
         {
 
-            Keys device_key = e.KeyCode;
-
-            switch (device_key)
+            switch (e.KeyCode)
             {
 
 
@@ -978,17 +976,16 @@ namespace Valnerel
         }
         /// <summary>
         /// Appends a timestamped line, for example "[10:42] Ann: hi", with CRLF between lines.
-        /// needNotify is read before the append. If it was true, the window is minimized again.
+        /// While needNotify is true, the window is minimized again.
         /// </summary>
         private void insert2box(TextBox chatBox, string msg)
         {
-            bool tmp = needNotify;
             if (chatBox.Text.Length > 0)
             {
                 chatBox.Text += "\r\n";
             }
             chatBox.Text += "[" + DateTime.Now.ToShortTimeString() + "] " + msg;
-            if (tmp)
+            if (needNotify)
                 Minimize();
             // Moves the caret to the end so the newest line scrolls into view.
             chatBox.SelectionStart = chatBox.Text.Length;
@@ -1042,9 +1039,7 @@ namespace Valnerel
 
         private void donate()
         {
-            string url = "";
-            url += "https://www.paypal.com/cgi-bin/webscr?cmd=_s-xclick&hosted_button_id=DONATE_BUTTON_ID";
-            System.Diagnostics.Process.Start(url, "");
+            System.Diagnostics.Process.Start("https://www.paypal.com/cgi-bin/webscr?cmd=_s-xclick&hosted_button_id=DONATE_BUTTON_ID", "");
         }
 
         private void pictureBox1_Click(object sender, EventArgs e)
@@ -1329,12 +1324,10 @@ namespace Valnerel
         /// </summary>
         private void statusBox_KeyDown(object sender, KeyEventArgs e)
         {
-            Keys device_key = e.KeyCode;
-            switch (device_key)
+            switch (e.KeyCode)
             {
                 case Keys.Enter:
-                    string status = ((TextBox)sender).Text;
-                    this.facebook.SetStatusText(status);
+                    this.facebook.SetStatusText(((TextBox)sender).Text);
                     this.textBoxStatus.Visible = false;
                     e.Handled = true;
                     break;
@@ -1352,8 +1345,7 @@ namespace Valnerel
 
         private void statusBox_KeyUp(object sender, KeyEventArgs e)
         {
-            Keys device_key = e.KeyCode;
-            switch (device_key)
+            switch (e.KeyCode)
             {
                 case Keys.Enter:
 
@@ -1377,8 +1369,7 @@ namespace Valnerel
         /// </summary>
         private void FacebookIM_KeyUp(object sender, KeyEventArgs e)
         {
-            var d = e.KeyCode;
-            switch (d)
+            switch (e.KeyCode)
             {
                 case Keys.Left:
                     if (tabControl1.SelectedIndex > 0)
