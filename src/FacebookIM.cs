@@ -141,7 +141,7 @@ namespace Valnerel
             // signInMenuItem
             // 
             this.signInMenuItem.Text = "Sign In";
-            this.signInMenuItem.Click += new System.EventHandler(this.menuItem1_Click);
+            this.signInMenuItem.Click += new System.EventHandler(this.signInMenuItem_Click);
             // 
             // menuItem2
             // 
@@ -154,12 +154,12 @@ namespace Valnerel
             // menuItem1
             // 
             this.menuItem1.Text = "Update Status";
-            this.menuItem1.Click += new System.EventHandler(this.menuItem1_Click_1);
+            this.menuItem1.Click += new System.EventHandler(this.menuItem1_Click);
             // 
             // menuItem6
             // 
             this.menuItem6.Text = "Options";
-            this.menuItem6.Click += new System.EventHandler(this.menuItem2_Click);
+            this.menuItem6.Click += new System.EventHandler(this.menuItem6_Click);
             // 
             // menuItem7
             // 
@@ -419,7 +419,7 @@ namespace Valnerel
             this.Text = "Facebook IM";
             this.Deactivate += new System.EventHandler(this.FacebookIM_Deactivate);
             this.Closed += new System.EventHandler(this.FacebookIM_Closed);
-            this.Activated += new System.EventHandler(this.Form1_Activated);
+            this.Activated += new System.EventHandler(this.FacebookIM_Activated);
             this.Closing += new System.ComponentModel.CancelEventHandler(this.FacebookIM_Closing);
             this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.FacebookIM_KeyUp);
             this.panel1.ResumeLayout(false);
@@ -706,7 +706,7 @@ namespace Valnerel
         /// Declining the disconnect prompt falls through to saving settings and connect, which
         /// returns at once while still connected.
         /// </summary>
-        private void menuItem1_Click(object sender, EventArgs e)
+        private void signInMenuItem_Click(object sender, EventArgs e)
         {
             if (signInMenuItem.Text.Contains("Disconnect"))
             {
@@ -737,7 +737,7 @@ namespace Valnerel
         /// Switches between the options panel and the status bar. Settings are saved when the
         /// options panel is being closed.
         /// </summary>
-        private void menuItem2_Click(object sender, EventArgs e)
+        private void menuItem6_Click(object sender, EventArgs e)
         {
             if (this.OptionsPanel.Visible)
             {
@@ -821,8 +821,8 @@ namespace Valnerel
             chatBox.Text = "";
             chatBox.Parent = tp;
             chatBox.Dock = DockStyle.Bottom;
-            chatBox.GotFocus += new EventHandler(txtUserName_GotFocus);
-            chatBox.LostFocus += new EventHandler(txtUserName_LostFocus);
+            chatBox.GotFocus += new EventHandler(tb_GotFocus);
+            chatBox.LostFocus += new EventHandler(tb_LostFocus);
             chatBox.KeyUp += new KeyEventHandler(this.tb_KeyUp);
             this.tabControl1.TabPages.Add(tp);
             // Newly created tabs are selected right away.
@@ -996,12 +996,12 @@ namespace Valnerel
 
         }
 
-        private void txtUserName_GotFocus(object sender, EventArgs e)
+        private void tb_GotFocus(object sender, EventArgs e)
         {
             inputPanel1.Enabled = true;
         }
 
-        private void txtUserName_LostFocus(object sender, EventArgs e)
+        private void tb_LostFocus(object sender, EventArgs e)
         {
 
         }
@@ -1207,7 +1207,7 @@ namespace Valnerel
         /// On activation, notifications stop. With no session, the options panel is shown. Auto
         /// sign-in runs only when it is checked and both credentials are non-empty.
         /// </summary>
-        private void Form1_Activated(object sender, EventArgs e)
+        private void FacebookIM_Activated(object sender, EventArgs e)
         {
             needNotify = false;
             Application.DoEvents();
@@ -1293,7 +1293,7 @@ namespace Valnerel
         /// Toggles the status editor. It opens only when signed in and prefilled with the current
         /// status. panel2 grows by the editor's height, and statusBox_LostFocus shrinks it back.
         /// </summary>
-        private void menuItem1_Click_1(object sender, EventArgs e)
+        private void menuItem1_Click(object sender, EventArgs e)
         {
             if (this.textBoxStatus.Visible)
             {
