@@ -929,8 +929,8 @@ namespace Valnerel
             if (tp == null)
                 return;
 
-            TextBox chatBox = null;
-            TextBox myChatBox = null;
+            TextBox inputBox = null;
+            TextBox historyBox = null;
 
             foreach (Control control in tp.Controls)
             {
@@ -938,35 +938,35 @@ namespace Valnerel
                 {
                     if (!((TextBox)control).ReadOnly)
                     {
-                        chatBox = ((TextBox)control);
+                        inputBox = ((TextBox)control);
                     }
                     else
                     {
-                        myChatBox = ((TextBox)control);
+                        historyBox = ((TextBox)control);
                     }
                 }
             }
 
 
-            if (chatBox != null && chatBox.Text.Length > 0)
+            if (inputBox != null && inputBox.Text.Length > 0)
             {
 
                 // A send failure goes to HandleException. The message is not echoed and stays in
                 // the input.
                 try
                 {
-                    this.facebook.SendChatMessage(((FriendInformation)tp.Tag).UserID, chatBox.Text);
+                    this.facebook.SendChatMessage(((FriendInformation)tp.Tag).UserID, inputBox.Text);
                 }
                 catch (Exception ex)
                 {
                     this.HandleException(ex);
                     return;
                 }
-                if (myChatBox != null)
+                if (historyBox != null)
                 {
-                    this.insert2box(myChatBox, "Me: " + chatBox.Text);
+                    this.insert2box(historyBox, "Me: " + inputBox.Text);
                 }
-                chatBox.Text = "";
+                inputBox.Text = "";
             }
         }
 
@@ -1074,39 +1074,39 @@ namespace Valnerel
 
             if (key != null)
             {
-                object o_temp = key.GetValue("email");
-                if (o_temp != null)
+                object value = key.GetValue("email");
+                if (value != null)
                 {
-                    if (o_temp.ToString().Length > 0)
+                    if (value.ToString().Length > 0)
                     {
-                        this.EmailTextBox.Text = o_temp.ToString();
+                        this.EmailTextBox.Text = value.ToString();
                         this.EmailTextBox.ForeColor = Color.Black;
-                        this.Email = o_temp.ToString();
+                        this.Email = value.ToString();
                     }
                 }
-                o_temp = key.GetValue("pass");
-                if (o_temp != null)
+                value = key.GetValue("pass");
+                if (value != null)
                 {
-                    o_temp = unprotect(o_temp.ToString());
-                    if (o_temp.ToString().Length > 0)
+                    value = unprotect(value.ToString());
+                    if (value.ToString().Length > 0)
                     {
                         this.PasswordTextBox.PasswordChar = '*';
-                        this.PasswordTextBox.Text = o_temp.ToString();
+                        this.PasswordTextBox.Text = value.ToString();
                         this.PasswordTextBox.ForeColor = Color.Black;
-                        this.Password = o_temp.ToString();
+                        this.Password = value.ToString();
                     }
                 }
-                o_temp = key.GetValue("auto");
-                if (o_temp != null)
+                value = key.GetValue("auto");
+                if (value != null)
                 {
                     // The flags are stored by setRegValues and parsed back as "True" or "False"
                     // text.
-                    this.checkBoxAutoSign.Checked = Boolean.Parse(o_temp.ToString());
+                    this.checkBoxAutoSign.Checked = Boolean.Parse(value.ToString());
                 }
-                o_temp = key.GetValue("notify");
-                if (o_temp != null)
+                value = key.GetValue("notify");
+                if (value != null)
                 {
-                    this.CheckBoxNotify.Checked = Boolean.Parse(o_temp.ToString());
+                    this.CheckBoxNotify.Checked = Boolean.Parse(value.ToString());
                 }
                 key.Close();
             }
